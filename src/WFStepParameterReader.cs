@@ -33,7 +33,7 @@ namespace Zensaro.WorkflowFramework
                 m_document = XDocument.Load(path);
                 return true;
             }
-            catch (Exception ex) when (ex is IOException || ex is XmlException || ex is UnauthorizedAccessException)
+            catch (Exception ex) when (ex is IOException || ex is XmlException)
             {
                 ErrorMsg = "Cannot read the parameter file " + path + ": " + ex.Message;
                 return false;

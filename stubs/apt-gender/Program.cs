@@ -18,14 +18,7 @@ namespace AptGender
 
         public static int Main(string[] args)
         {
-            int index = Array.IndexOf(args, "--xml-file");
-            if (index < 0 || index + 1 >= args.Length)
-            {
-                Console.Error.WriteLine("usage: apt-gender --xml-file <settings file>");
-                return 2;
-            }
-
-            List<XElement> parameters = XDocument.Load(args[index + 1]).Descendants("Parameter").ToList();
+            List<XElement> parameters = XDocument.Load(args[Array.IndexOf(args, "--xml-file") + 1]).Descendants("Parameter").ToList();
             List<string> Values(string name) => parameters
                 .Where(parameter => (string)parameter.Attribute("name") == name)
                 .Select(parameter => (string)parameter.Attribute("currentValue"))
@@ -43,7 +36,7 @@ namespace AptGender
                     {
                         ratio = YToXRatio(celFile);
                     }
-                    catch (Exception ex) when (ex is IOException || ex is FormatException || ex is IndexOutOfRangeException || ex is UnauthorizedAccessException)
+                    catch (Exception ex) when (ex is IOException || ex is FormatException || ex is IndexOutOfRangeException)
                     {
                         log.WriteLine("cannot read " + celFile + ": " + ex.Message);
                         return 1;

@@ -159,7 +159,7 @@ namespace Zensaro.WorkflowFramework
                 if (m_wfParams.DataSource[AffxResource.CelFileExt].Count < this.m_requiredFileCount)
                 {
                     m_wfParams.ErrorMsg = string.Format(Resources.MinRecommendedFilesMsg, this.m_wfParams.DataSource[AffxResource.CelFileExt].Count
-                        , this.m_minFiles) + Resources.SelectMoreMsg;
+                        , this.m_requiredFileCount) + Resources.SelectMoreMsg;
                     return false;
                 }
                 // This runs last because it switches the reader to the tool's parameter set.
@@ -167,7 +167,7 @@ namespace Zensaro.WorkflowFramework
             }
             catch (Exception ex)
             {
-                string err = ex.Message;
+                m_wfParams.ErrorMsg = ex.Message;
             }
 
             return false;
@@ -264,7 +264,7 @@ namespace Zensaro.WorkflowFramework
         {
             ExecuteImmediateJob executeImmediateJob = new ExecuteImmediateJob();
             // The tool takes all of its settings from the XML file built in GetAPTParmeters.
-            string arguements = "--xml-file " + m_aptWFParamsFile;
+            string[] arguements = { "--xml-file", m_aptWFParamsFile };
 
             int jobReturnValue = executeImmediateJob.RunJob(m_exeName, arguements);
             // Success needs both exit code 0 and a calls file written to LogPath.
@@ -274,9 +274,9 @@ namespace Zensaro.WorkflowFramework
                 if (File.Exists(sourceFile))
                 {
                     this.m_genderCallsFile = FormatGenderFileName(Resources.APTCallsFileName);
-                    // The calls file is renamed per workflow and array type. File.Move throws if a
-                    // file already exists at the target path.
-                    File.Move(sourceFile, this.m_genderCallsFile);
+                    // The calls file is renamed per workflow and array type, replacing the one of an
+                    // earlier run.
+                    File.Move(sourceFile, this.m_genderCallsFile, true);
                     
                     return true;
                 }

@@ -47,10 +47,12 @@ namespace Zensaro.WorkflowFramework
                     // Blank or whitespace-only lines are skipped.
                     if (!string.IsNullOrEmpty(line.Trim()))
                     {
-                        // The gender is the text between the first and last tab. For example,
-                        // "s1\tmale\t0.9" gives "male". A line with no tab gives "", and a line
-                        // with exactly one tab throws ArgumentOutOfRangeException.
-                        string gender = line.Substring(line.IndexOf("\t") + 1, line.LastIndexOf("\t") - line.IndexOf("\t") - 1);
+                        // The gender is the text between the first and last tab, or after the
+                        // only tab. For example, "s1\tmale\t0.9" and "s1\tmale" give "male". A
+                        // line with no tab gives "".
+                        int first = line.IndexOf("\t");
+                        int last = line.LastIndexOf("\t") > first ? line.LastIndexOf("\t") : line.Length;
+                        string gender = first < 0 ? string.Empty : line.Substring(first + 1, last - first - 1);
                         // The comparison ignores case, and the resource text is trimmed. Values
                         // that match none of the three labels, such as a header, are not counted.
                         if (gender.ToLower() == Resources.Male.Trim().ToLower())
@@ -86,6 +88,7 @@ namespace Zensaro.WorkflowFramework
         {
             if (this.sr != null)
             {
+                this.sr.Dispose();
                 this.sr = null;
             }
         }

@@ -9,7 +9,7 @@ namespace Zensaro.WorkflowFramework.Tests
 {
     public class CytoCheckCELGenderTests
     {
-        private readonly string m_folder = Directory.CreateTempSubdirectory("CheckCELGenderTests.").FullName;
+        private readonly string m_folder = Directory.CreateTempSubdirectory("CheckCELGender Tests.").FullName;
 
         private WorkflowStepParameters Params(params string[] celFiles)
         {
@@ -51,7 +51,7 @@ namespace Zensaro.WorkflowFramework.Tests
             WorkflowStepParameters wfParams = Params();
 
             Assert.False(Run("CheckCELGender.xml", wfParams));
-            Assert.Equal("0 CEL file(s) selected; at least 5 are recommended. Select more CEL files.", wfParams.ErrorMsg);
+            Assert.Equal("0 CEL file(s) selected; at least 1 are recommended. Select more CEL files.", wfParams.ErrorMsg);
         }
 
         [Fact]
@@ -66,7 +66,7 @@ namespace Zensaro.WorkflowFramework.Tests
         }
 
         [Fact]
-        public void GenderCalls_AreCountedAndWarnedAbout()
+        public void GenderCalls_AreCountedAndWarnedAboutAndReplacedOnARerun()
         {
             WorkflowStepParameters wfParams = Params(CelFile("m1.CEL", 1000, 900), CelFile("m2.CEL", 1000, 600),
                 CelFile("f1.CEL", 1000, 50), CelFile("u1.CEL", 1000, 300));
@@ -82,6 +82,7 @@ namespace Zensaro.WorkflowFramework.Tests
                 "At least 2 male and 2 female samples are recommended. Found 2 male, 1 female and 1 unknown.\n\rThe gender calls are in " + callsFile + ".\n\rYou may continue.",
             }, wfParams.WarningMsg);
             Assert.Null(wfParams.ErrorMsg);
+            Assert.True(Run("CheckCELGender.xml", Params(wfParams.DataSource[AffxResource.CelFileExt].ToArray())));
         }
 
         [Fact]

@@ -9,10 +9,10 @@ namespace Utilities
     public class ExecuteImmediateJob
     {
         /// <summary>
-        /// run exe with arguments
+        /// run exe with arguments, each passed as one argument
         /// </summary>
         /// <returns>the program's exit code, or -1 when it cannot be started</returns>
-        public int RunJob(string exe, string arguments)
+        public int RunJob(string exe, string[] arguments)
         {
             try
             {

@@ -257,14 +257,14 @@ namespace Zensaro.WorkflowFramework
             m_aptWFParamsFile = FormatGenderFileName(Resources.WFStepParamExt);
                         
             // This writes the XML settings file that RunAPTJob later passes to the tool.
-            return createWFStepParamFile.CreateWFStepFile(m_reader, "gender",m_wfParams, m_aptWFParamsFile, "APTParams");
+            return createWFStepParamFile.CreateWFStepFile(m_reader, "gender",m_wfParams, m_aptWFParamsFile, Resources.APTParameterSet);
         }
 
         private bool RunAPTJob()
         {
             ExecuteImmediateJob executeImmediateJob = new ExecuteImmediateJob();
             // The tool takes all of its settings from the XML file built in GetAPTParmeters.
-            string[] arguements = { "--xml-file", m_aptWFParamsFile };
+            string[] arguements = { Resources.APTFileArguement, m_aptWFParamsFile };
 
             int jobReturnValue = executeImmediateJob.RunJob(m_exeName, arguements);
             // Success needs both exit code 0 and a calls file written to LogPath.

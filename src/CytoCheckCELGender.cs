@@ -99,7 +99,7 @@ namespace Zensaro.WorkflowFramework
             {
                 m_wfParams.ErrorMsg = m_wfParams.ErrorMsg + " " + string.Format(Resources.LogFileMsg, m_wfParams.AptAnalysisParams[Resources.CurrentValueAttribute]);
             }
-            m_wfParams.ErrorMsg = m_wfParams.ErrorMsg + "\n\r" + Resources.ContactDalrizo; ;
+            m_wfParams.ErrorMsg = m_wfParams.ErrorMsg + "\n\r" + Resources.ContactDalrizo;
             return false;
         }
 
@@ -217,17 +217,16 @@ namespace Zensaro.WorkflowFramework
 
         private bool GetParamValue(string attribute,ref int value)
         {
-            List<string> value1 = new List<string>();
             // The value is reset first, so a failed lookup leaves 0 rather than an earlier value.
             value = 0;
-            value1 = m_reader.GetAttributeValue(Resources.ParameterKey, attribute);
-            if (value1.Count < 1)
+            List<string> values = m_reader.GetAttributeValue(Resources.ParameterKey, attribute);
+            if (values.Count < 1)
             {
                 return false;
             }
             // A value that cannot be parsed still returns true with 0. For example, "abc" gives a
             // minimum of 0, which never triggers a warning.
-            int.TryParse(value1[0], out value);
+            int.TryParse(values[0], out value);
             return true;
         }
 
